@@ -22,25 +22,25 @@ namespace Zaltenor.MessageViewerConsole
                 XmlConfigurator.Configure(streamLog4netConfig);
             }
             var proc = new Process();
-            var sb = string.Empty;
+            var commandLine = string.Empty;
             foreach (string arg in args)
             {
-                if (sb.Length > 0)
-                    sb += " ";
+                if (commandLine.Length > 0)
+                    commandLine += " ";
 
                 // An argument already wrapped in quotes is passed as is; every other argument is
                 // quoted so embedded spaces survive, e.g. my file.eml becomes "my file.eml".
                 if (arg.StartsWith("\"") && arg.EndsWith("\""))
-                    sb = sb + arg;
+                    commandLine = commandLine + arg;
                 else
-                    sb = sb + "\"" + arg + "\"";
+                    commandLine = commandLine + "\"" + arg + "\"";
             }
 
             string sDir = Path.GetDirectoryName(Environment.GetCommandLineArgs()[0]);
 
 
             proc.StartInfo.FileName = Path.Combine(sDir, TargetProgram);
-            proc.StartInfo.Arguments = sb;
+            proc.StartInfo.Arguments = commandLine;
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardError = true;
             proc.StartInfo.RedirectStandardOutput = true;
